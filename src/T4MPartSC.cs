@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or callbacks of its own.
+/// </summary>
+public class T4MPartSC : MonoBehaviour {
+	
+}
