@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Json;
 using System.Security.Cryptography;
