@@ -380,6 +380,7 @@ public class Updater : MonoBehaviour
     {
         SortedDictionary<int, List<UpdateResInfo>> temp = new SortedDictionary<int, List<UpdateResInfo>>();
         Dictionary<string, UpdateResInfo>.Enumerator it = mDownLoadFileInfo.GetEnumerator();
+        mCurrentProgress = 0;   //重试时从头计
 
         int size = 0;
         while (it.MoveNext())
@@ -413,7 +414,7 @@ public class Updater : MonoBehaviour
                 long progress = mCurrentProgress;
 
                 list[i].mUrl = list[i].mUrl.Replace(" ", "%20");
-                if (!list[i].mUrl.StartsWith("http://"))
+                if (!list[i].mUrl.Contains("://"))
                 {
                     list[i].mUrl = string.Format("{0}{1}", mUpdateUrl, list[i].mUrl);
                 }
@@ -752,14 +753,14 @@ public class Updater : MonoBehaviour
                     mBtn.transform.GetChild(0).GetComponent<UILabel>().text = "Tải";
                 }
 
+                if (UpdateResult != Result.LowVersion)
+                {
+                    UpdateResult = Result.LowVersion;
+                }
                 if (!string.IsNullOrEmpty(mTempStr))
                 {
 
                     mContent.text = mTempStr;
-                }
-                if (UpdateResult != Result.LowVersion)
-                {
-                    UpdateResult = Result.LowVersion;
                 }
             }
             else if (mUpdateStep == Step.Check)
