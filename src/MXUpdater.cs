@@ -55,6 +55,11 @@ public class MXUpdater : MonoBehaviour {
     private Coroutine mAutoRetry;
 
     System.Action<bool> mOnConfirm;
+    void Awake()
+    {
+        UpdateObbSetting();
+    }
+
     public void CheckUpdate()
     {
         mSliderLabel.text = string.Empty;
@@ -348,7 +353,7 @@ public class MXUpdater : MonoBehaviour {
 
     void RetryGetNewPackageUrl()
     {
-        UILabel label = mBtn.GetComponentInChildren<UILabel>();
+        UILabel label = mBtn.GetComponentInChildren<UILabel>(true);
         label.text = "Thử lại";
         mContent.text = "Nhận gói cập nhật thất bại, hãy thử lại";
         mTips.SetActive(true);
@@ -363,7 +368,7 @@ public class MXUpdater : MonoBehaviour {
 
     void GetNewPackageUrlFinish()
     {
-        UILabel label = mBtn.GetComponentInChildren<UILabel>();
+        UILabel label = mBtn.GetComponentInChildren<UILabel>(true);
         // The description is used as a format string with "\n" as argument 0, so "{0}" in it
         // becomes a line break; any other brace in it throws.
         mContent.text = string.Format(mDownloadDesInfo, "\n");

@@ -147,7 +147,7 @@ namespace EvtaRen
             {
                 popUpDownLoad();
             }
-            else
+            else if (!m_bWorking)
             {
                 // The client is disposed once the queue is empty; the next DownLoad builds a fresh
                 // one and reattaches both handlers.
