@@ -53,7 +53,7 @@ static class Program
         GameObject tips = Child(screen, "Tips");
         UILabel content = Label(tips, "Content");
         GameObject okBtn = Child(tips, "okBtn");
-        Label(okBtn, "Label");
+        Label(okBtn, "Label").text = "OK";
         GameObject retry = null;
         MXUpdater mx = null;
         Updater updater = null;
