@@ -123,18 +123,13 @@ public abstract class UITweener : MonoBehaviour
     {
         if (!mPlaying) return;
         float step = duration > 0f ? Time.deltaTime / duration : 1f;
-        mFactor = Mathf01(mFactor + (mForward ? step : -step));
+        mFactor = System.Math.Clamp(mFactor + (mForward ? step : -step), 0f, 1f);
         OnUpdate(mFactor);
         if (mForward ? mFactor >= 1f : mFactor <= 0f)
         {
             mPlaying = false;
             EventDelegate.Execute(onFinished);
         }
-    }
-
-    private static float Mathf01(float v)
-    {
-        return v < 0f ? 0f : v > 1f ? 1f : v;
     }
 
     protected abstract void OnUpdate(float factor);
