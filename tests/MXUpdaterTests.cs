@@ -131,6 +131,27 @@ public class MXUpdaterTests
     }
 
     [Fact]
+    public void CleanResOnANewVersionEmptiesThePatchFolderFirst()
+    {
+        using (var scene = new Scene())
+        {
+            string server = Server(scene);
+            string version = Path.Combine(server, "version.json");
+            File.WriteAllText(version, File.ReadAllText(version).Replace("\"clean_res\": \"false\"", "\"clean_res\": \"true\""));
+            Directory.CreateDirectory(Path.GetDirectoryName(Patched("ui/old.unity3d")));
+            File.WriteAllText(Patched("ui/old.unity3d"), "stale");
+            MXUpdater mx = Launch(scene, Url(server), string.Empty);
+            Assert.True(scene.Until(() => mx.mTips.activeSelf));
+            mx.OnClickOk();
+            Assert.True(scene.Until(() => GameInit.instance.mStateName != ""));
+
+            Assert.False(File.Exists(Patched("ui/old.unity3d")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(server, "ui/main.unity3d")), File.ReadAllBytes(Patched("ui/main.unity3d")));
+            Assert.False(File.Exists(Patched("ui/login.unity3d")));     // same as shipped
+        }
+    }
+
+    [Fact]
     public void WrongMd5EndsInRetryBoxWhoseCountdownRetries()
     {
         using (var scene = new Scene())

@@ -42,6 +42,9 @@ public class VersionMgrTests
             VersionMgr.Instance.SetPlatformVersion("base", "1.2.4", true);
             Assert.Equal("1.2.4", VersionMgr.Instance.GetPlatformVersion()["base"]);
             VersionMgr.Instance.SetPlatformVersion("base:1.2.0");
+            VersionMgr.Instance.SetPlatform("pc;android", false);
+            VersionMgr.Instance.SetPlatform("pc", true);
+            Assert.Equal("pc;android", VersionMgr.Instance.GetPlatform());
             string saved = Path.Combine(scene.Folder, "saved") + "/";
             Directory.CreateDirectory(saved);
             VersionMgr.Instance.SaveVersion(saved);

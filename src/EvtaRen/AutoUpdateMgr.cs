@@ -119,6 +119,14 @@ namespace EvtaRen
                 SetState(enUpdateState.finished, string.Empty);
                 return;
             }
+            //强制清空本地资源：补丁全部重下，其余读包内
+            if (VersionMgr.Instance.IsCleanRes())
+            {
+                string dir = GlobalPath.GetPatchSavePath(m_versionType, string.Empty);
+                if (Directory.Exists(dir))
+                    Directory.Delete(dir, true);
+                c_updatelist.Clear();
+            }
             SetState(enUpdateState.loadRemoteResList, string.Empty);
             string url = m_resUrl + VersionMgr.res_list_name;
             LoadText(url, (text) =>

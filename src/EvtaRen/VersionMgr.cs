@@ -220,6 +220,10 @@ namespace EvtaRen
                     {
                         new_platform = string.Format("{0};{1}", old, new_platform);
                     }
+                    else
+                    {
+                        return;     //已经存在 相同的可以跳过
+                    }
                 }
             }
             m_js_version[key_platform].SetValue(new_platform);
