@@ -53,6 +53,7 @@ public class MXUpdater : MonoBehaviour {
 	private string mNullUrl = string.Empty;
     private int m_ErrCount;
     private Coroutine mAutoRetry;
+    private bool mObbResumed = false;
 
     System.Action<bool> mOnConfirm;
     void Awake()
@@ -524,6 +525,14 @@ public class MXUpdater : MonoBehaviour {
         return stateName;
     }
 
+    void OnApplicationPause(bool paused)
+    {
+        if (!paused)
+        {
+            mObbResumed = true;
+        }
+    }
+
     IEnumerator FetechObb()
     {
         if (!mUseObb)
@@ -554,14 +563,21 @@ public class MXUpdater : MonoBehaviour {
             if (mainPath_ == null)
             { 
                 // Downloads only when the main OBB is absent; the loop below then polls every 0.5
-                // seconds with no time limit until it appears.
+                // seconds until it appears or the game comes back from the downloader's screen.
+                mObbResumed = false;
                 GooglePlayDownloader.FetchOBB();
             }
             do
             {
                 yield return new WaitForSeconds(0.5f);
                 mainPath_ = GooglePlayDownloader.GetMainOBBPath(expPath);
-            } while (mainPath_ == null);
+            } while (mainPath_ == null && !mObbResumed);
+            if (mainPath_ == null)
+            {
+                // Back without the main OBB: the download was cancelled or failed.
+                mUpdateResult = UpdateResult.UpdateObbFailed;
+                yield break;
+            }
             mUpdateResult = UpdateResult.Finished;
             GameInit.instance.InitData();
         }

@@ -44,6 +44,7 @@ public class UIButtonPress : UIButton
 
     protected override void OnPress(bool isPressed)
     {
+        base.OnPress(isPressed);
         if (isEnabled)
         {
             if (isPressed)

@@ -48,6 +48,7 @@ public class Updater : MonoBehaviour
     private string mDownLoadUrl = string.Empty;
     private string mTempStr = string.Empty;
     private int count = 30;
+    private bool mObbResumed = false;
 
     public class UpdateResInfo
     {
@@ -461,6 +462,15 @@ public class Updater : MonoBehaviour
                                 {
                                     yield return null;
                                 }
+                                try
+                                {
+                                    fs.EndWrite(asyncResult);
+                                }
+                                catch (IOException)
+                                {
+                                    UpdateResult = Result.UpdateFileFailed;
+                                    yield break;
+                                }
 
                                 Debug.Log("Writing finished.");
 
@@ -532,6 +542,7 @@ public class Updater : MonoBehaviour
             Debug.Log("mainpath:" + mainPath_);
             if (mainPath_ == null)
             {
+                mObbResumed = false;
                 GooglePlayDownloader.FetchOBB();
             }
          
@@ -539,9 +550,23 @@ public class Updater : MonoBehaviour
             {
                 yield return new WaitForSeconds(0.5f);
                 mainPath_ = GooglePlayDownloader.GetMainOBBPath(expPath);
-            } while (mainPath_ == null);
+            } while (mainPath_ == null && !mObbResumed);
 
+            if (mainPath_ == null)
+            {
+                // Back from the downloader's screen without the main OBB: cancelled or failed.
+                UpdateResult = Result.UpdateObbFailed;
+                yield break;
+            }
             ChangeStep = Step.Finish;
+        }
+    }
+
+    void OnApplicationPause(bool paused)
+    {
+        if (!paused)
+        {
+            mObbResumed = true;
         }
     }
 

@@ -262,6 +262,7 @@ public class ComponentTests
             EventDelegate.Add(button.onPress, () => fired++, false);
             scene.Frames(1);
             button.SendMessage("OnPress", true);
+            Assert.Equal(UIButton.State.Pressed, button.state);
             scene.Frames(4, 0.1f);
             Assert.Equal(0, fired);
             scene.Frames(3, 0.1f);
@@ -269,6 +270,7 @@ public class ComponentTests
             scene.Frames(10, 0.1f);
             Assert.Equal(1, fired);
             button.SendMessage("OnPress", false);
+            Assert.Equal(UIButton.State.Normal, button.state);
             Assert.Same(button.gameObject, receiver.from);
 
             button.SendMessage("OnPress", true);

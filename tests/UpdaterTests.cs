@@ -12,6 +12,7 @@ public class UpdaterTests
     private GameObject mTips;
     private GameObject mOkBtn;
     private UILabel mContent;
+    private bool mUseObb;
 
     private string BtnText
     {
@@ -60,8 +61,9 @@ public class UpdaterTests
         mUpdater.mBtn = mOkBtn.AddComponent<UIButton>();
         mUpdater.mSliderLabel = scene.Add("SliderLabel", slider.transform).AddComponent<UILabel>();
         mUpdater.mSlider = slider.AddComponent<UISlider>();
-        mUpdater.mUseObb = false;
-        mUpdater.mObbInfo = new List<Updater.ObbInfo>();
+        mUpdater.mUseObb = mUseObb;
+        mUpdater.mPackageName = Updater.PackageName.GFSLGP;
+        mUpdater.mObbInfo = new List<Updater.ObbInfo> { new Updater.ObbInfo { mPackageName = Updater.PackageName.GFSLGP, mBase64 = "key" } };
         mUpdater.updateUrls = new List<string>(urls);
         root.SetActive(true);
     }
@@ -199,6 +201,27 @@ public class UpdaterTests
             Assert.True(Loaded(scene));
             Assert.True(File.Exists(Doc("a.txt")));
             Assert.False(File.Exists(Path.Combine(scene.Folder, "x")));
+        }
+    }
+
+    [Fact]
+    public void RefusedObbDownloadShowsItsFailure()
+    {
+        using (var scene = new Scene())
+        {
+            Application.platform = RuntimePlatform.Android;
+            mUseObb = true;
+            try
+            {
+                Launch(scene, Server(scene, "1.0.0"));
+                scene.Frames(1);    // the tips box hides while the check runs
+                Assert.True(scene.Until(() => mTips.activeInHierarchy, 0.1f, 5));
+            }
+            finally
+            {
+                Application.platform = RuntimePlatform.LinuxPlayer;
+            }
+            Assert.Equal(string.Empty, mInit.mStateName);
         }
     }
 }

@@ -79,6 +79,10 @@ public class VersionMgrTests
             bool failed = false;
             VersionMgr.Instance.LoadVersion("online", Path.Combine(scene.Folder, "none"), null, () => failed = true);
             Assert.True(scene.Until(() => failed));
+            failed = false;
+            Application.isPlaying = false;
+            VersionMgr.Instance.LoadVersion("online", Path.Combine(scene.Folder, "none"), null, () => failed = true);
+            Assert.True(failed);
         }
     }
 }

@@ -80,8 +80,17 @@ namespace EvtaRen
                 m_bWorking = true;
                 
                 Task task = m_taskSet[ 0 ];
-                DownLoad(task);
                 m_taskSet.RemoveAt(0);
+                try
+                {
+                    DownLoad(task);
+                }
+                catch (Exception)
+                {
+                    // A task that cannot start has left the queue; the next AddTask starts again.
+                    m_bWorking = false;
+                    throw;
+                }
             }
         }
         

@@ -329,7 +329,7 @@ namespace EvtaRen
             //编辑器认为资源不会改变 直接load
             if (!Application.isPlaying)
             {
-                FileStream streamReader = File.OpenRead(fullClientFilePath);
+                FileStream streamReader = File.Exists(fullClientFilePath) ? File.OpenRead(fullClientFilePath) : null;
                 if (streamReader != null)
                 {
                     // Seeks to the end to size the buffer, then back to the start to read the

@@ -23,9 +23,12 @@ public static class GooglePlayDownloader
         return found.Length > 0 ? found[0] : null;
     }
 
+    // The downloader's screen covers the game, its licence check refuses, and it closes again.
     public static void FetchOBB()
     {
+        Player.Pause(true);
         Debug.LogError("GooglePlayDownloader: the licence check refused the expansion download");
+        Player.Pause(false);
     }
 }
 

@@ -50,8 +50,12 @@ public class UITexture : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
+    public enum State { Normal, Pressed }
+
     public static UIButton current;
     public GameObject dragTarget;
+    // What the button shows.
+    public State state = State.Normal;
 
     public bool isEnabled
     {
@@ -61,6 +65,7 @@ public class UIButton : MonoBehaviour
 
     protected virtual void OnPress(bool isPressed)
     {
+        if (isEnabled) state = isPressed ? State.Pressed : State.Normal;
     }
 
     protected virtual void OnDrag(Vector2 delta)
