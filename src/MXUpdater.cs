@@ -84,7 +84,7 @@ public class MXUpdater : MonoBehaviour {
         }
         // Starts the patch check on the "online" and "base" settings; progress, errors and the
         // size prompt come back through the three callbacks.
-        Singleton<AutoUpdateMgr>.Instance.CheckUpdate(OnStateChanged, OnError, "online", "base", OnConfirmDownLoad);
+        Singleton<AutoUpdateMgr>.Instance.CheckUpdate(OnStateChanged, OnError, VersionMgr.onlineVersionType, VersionMgr.base_res_group, OnConfirmDownLoad);
     }
 
     void UpdateObbSetting()
@@ -429,7 +429,7 @@ public class MXUpdater : MonoBehaviour {
     IEnumerator StartGetPackageUrl(bool retry = false)
     {
         OnStateChanged(AutoUpdateMgr.enUpdateState.getPackageUrl, string.Empty);
-        string url = VersionMgr.Instance.GeResUrl("online", retry);
+        string url = VersionMgr.Instance.GeResUrl(VersionMgr.onlineVersionType, retry);
         string fileName = "downloadurlinfo.txt";
         // The tick count query value keeps a cached copy of the list from being returned.
         WWW www = new WWW(string.Format("{0}{1}?rand={2}", url, fileName, System.DateTime.Now.Ticks));
