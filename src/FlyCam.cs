@@ -17,8 +17,8 @@ public class FlyCam : MonoBehaviour
         if (WaypointCam.waypoints.Length > 0)
         {
             // The offset is taken before this frame's move, in the camera's local space.
-            Vector3 relative = transform.InverseTransformPoint(new Vector3(WaypointCam.waypoints[currentWaypoint].position.x, WaypointCam.waypoints[currentWaypoint].position.y, WaypointCam.waypoints[currentWaypoint].position.z));
-            Vector3 target = new Vector3(WaypointCam.waypoints[currentWaypoint].position.x, WaypointCam.waypoints[currentWaypoint].position.y, WaypointCam.waypoints[currentWaypoint].position.z);
+            Vector3 relative = transform.InverseTransformPoint(WaypointCam.waypoints[currentWaypoint].position);
+            Vector3 target = WaypointCam.waypoints[currentWaypoint].position;
             Quaternion qRotation = Quaternion.LookRotation(target - transform.position);
             // Turns by a fraction of the remaining angle each frame. At 60 fps with rotateSpeed 1,
             // that is about 1.6%.

@@ -144,11 +144,9 @@ public class MXUpdater : MonoBehaviour {
                 // and a message with fewer than three comma-separated fields throws here.
                 sts[1].TryParse(out current);
                 sts[2].TryParse(out total);
-                string name = sts[0];
-                name = string.Empty;
                 // With total 0 the ratio is 0 rather than a divide by zero; e.g. current 512,
                 // total 2048 gives 0.25, shown as "25.00%".
-                float v = total==0? total : current / (float)(total);
+                float v = total==0? 0 : current / (float)total;
                 mSlider.value = v;
                 txtLoadingStatus.text = string.Empty;
                 mSliderLabel.text = string.Format("Tiến độ: {0:N2}%", v * 100);

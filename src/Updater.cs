@@ -97,7 +97,6 @@ public class Updater : MonoBehaviour
     {
 
         mProgress = 0.0f;
-        string chip = SystemInfo.graphicsDeviceName.ToLower();
 
         mTextureFormat = "Normal";
 
@@ -176,9 +175,7 @@ public class Updater : MonoBehaviour
 
         if (!isUseLocalResource)
         {
-            string url = string.Format("{0}version/{1}/{3}?rand={2}", mUpdateUrl, mTextureFormat, UnityEngine.Random.value.ToString(), mUpdateListName);
-
-        url = string.Format("{0}version/{1}_Android/{3}?rand={2}", mUpdateUrl, mTextureFormat, UnityEngine.Random.value.ToString(), mUpdateListName);
+            string url = string.Format("{0}version/{1}_Android/{3}?rand={2}", mUpdateUrl, mTextureFormat, UnityEngine.Random.value.ToString(), mUpdateListName);
             WWW downloader = new WWW(url);
 
             yield return downloader;
@@ -629,7 +626,7 @@ public class Updater : MonoBehaviour
             {
                 if (mTotalProgress != 0)
                 {
-                    mProgress = (float)mCurrentProgress / (float)mTotalProgress;
+                    mProgress = (float)mCurrentProgress / mTotalProgress;
                 }
                 else
                 {

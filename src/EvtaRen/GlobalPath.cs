@@ -26,8 +26,7 @@ namespace EvtaRen
         
         public static string GetPatchSavePath(string versionType, string name)
         {
-            string path = string.Format("{0}/{1}/{2}", Application.persistentDataPath, versionType, name);
-            return path;
+            return string.Format("{0}/{1}/{2}", Application.persistentDataPath, versionType, name);
         }
 
         /*******************Editor***********************/
@@ -35,8 +34,7 @@ namespace EvtaRen
         {
             get
             {
-                string dir = Application.dataPath + "/../u3dres/";
-                return dir;
+                return Application.dataPath + "/../u3dres/";
             }
         }
         
@@ -73,14 +71,12 @@ namespace EvtaRen
         {
             get
             {
-                string path = u3dExportPath + "StreamingAssets/";
-                return path;
+                return u3dExportPath + "StreamingAssets/";
             }
         }
         private static StringBuilder ms_strBuilder = new StringBuilder();
         private static string GetU3dExportPath(string versionType, string path)
         {
-            string outPath = string.Empty;
             if (string.IsNullOrEmpty(ms_bigversion))
             {
                 Debug.LogError("unknow cur version");
@@ -89,8 +85,7 @@ namespace EvtaRen
             ms_strBuilder.Remove(0, ms_strBuilder.Length);
             string platform = GetEnvPlatformName();
             ms_strBuilder.AppendFormat("{0}/{1}/{4}/{2}/StreamingAssets/{3}", u3dExportPath, ms_bigversion, versionType, path, platform);
-            outPath = ms_strBuilder.ToString();
-            return outPath;
+            return ms_strBuilder.ToString();
         }
         /*******************Editor***********************/
 
@@ -113,21 +108,20 @@ namespace EvtaRen
             {
                 return path;//这个分支不应该跑到的
             }
-            string newPath = path;
             if (usingwww)
             {
                 if (Application.platform == RuntimePlatform.Android)
                 {
-                    return newPath.Insert(0, "file://");
+                    return path.Insert(0, "file://");
                 }
                 if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.OSXPlayer)
                 {
-                    return newPath.Insert(0, "file:///");
+                    return path.Insert(0, "file:///");
                 }
                 //使用U3d原生的IO会有权限问题，故仍然使用www接口，走完本地化文件原始路径过滤机制
                 //目前只发现www加载android的jar文件才会用到此分支，若再发现unity3d格式加载引发的此分支错误则取消此分支
             }
-            return newPath;
+            return path;
         }
 
         public static bool GetU3dPathConsiderPatch(string versionType, string abPath, out string newPath)

@@ -78,7 +78,6 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string graphicsDeviceName = "Stand-in";
         public static string deviceUniqueIdentifier = Environment.MachineName.ToLowerInvariant();
         public static string deviceName = Environment.MachineName;
         public static string deviceModel = Environment.OSVersion.Platform.ToString();
