@@ -93,17 +93,17 @@ public class MXUpdater : MonoBehaviour {
         // off and the package reads as UNKNOWN.
         if (mUseObb)
 		{
-            bool ret = false;
+            bool found = false;
             for (int i = 0; i < mObbInfo.Count; i++)
             {
                 if (mObbInfo[i].mPackageName == mPackageName)
                 {
                     GooglePlayDownloaderBase64.Base64 = mObbInfo[i].mBase64;
-                    ret = true;
+                    found = true;
                     break;
                 }
             }
-            if (!ret)
+            if (!found)
             {
                 mUseObb = false;
                 Debug.LogError(string.Format("please config base64 for {0}",mPackageName));
@@ -255,12 +255,12 @@ public class MXUpdater : MonoBehaviour {
    IEnumerator AutoStartUpdate()
    {
        // Countdown of 5 seconds, updating the status once per second before retrying.
-       int x = 5;
-       while (x > 0)
+       int seconds = 5;
+       while (seconds > 0)
        {
-           txtLoadingStatus.text = string.Format("{0} giây sau tự động tải lại", x);
+           txtLoadingStatus.text = string.Format("{0} giây sau tự động tải lại", seconds);
            yield return new WaitForSeconds(1);
-           x--;
+           seconds--;
        }
        // Cleared before OnClickRetryNow so it does not try to stop this coroutine, which is the
        // one running.
@@ -437,31 +437,31 @@ public class MXUpdater : MonoBehaviour {
 			Debug.LogErrorFormat("channelCode : {0}", GameData.Instance.channelCode);
             string s = System.Text.Encoding.UTF8.GetString(www.bytes);
             string[] sList = s.Split('\n');
-            string tryLink = string.Empty;
+            string lanDesInfo = string.Empty;
             for (int i = 0; i < sList.Length; i++)
             {
                 // Each line is tab-separated: channel code, package URL, then description text.
-                string[] position = sList[i].Split('\t');
+                string[] infos = sList[i].Split('\t');
                 // The first line matching the channel wins and ends the scan; "lan" lines seen
                 // before it set the fallback URL and text.
-                if (!string.IsNullOrEmpty(position[0]) && position[0].Equals(GameData.Instance.channelCode))
+                if (!string.IsNullOrEmpty(infos[0]) && infos[0].Equals(GameData.Instance.channelCode))
                 {
-                    if(position.Length > 1) mPackageUrl = position[1];
-                    if(position.Length > 2) mDownloadDesInfo = position[2];
+                    if(infos.Length > 1) mPackageUrl = infos[1];
+                    if(infos.Length > 2) mDownloadDesInfo = infos[2];
                     break;
                 }
 
                 // A "lan" line supplies mNullUrl and a fallback description, used when no channel
                 // line gives a URL or description.
-                if (position[0].Equals("lan"))
+                if (infos[0].Equals("lan"))
                 {
-                    if(position.Length > 1) mNullUrl = position[1];
-                    if(position.Length > 2) tryLink = position[2];
+                    if(infos.Length > 1) mNullUrl = infos[1];
+                    if(infos.Length > 2) lanDesInfo = infos[2];
                 }
             }
             if (string.IsNullOrEmpty(mPackageUrl) && string.IsNullOrEmpty(mDownloadDesInfo))
             {
-                mDownloadDesInfo = tryLink;
+                mDownloadDesInfo = lanDesInfo;
             }
             OnStateChanged(AutoUpdateMgr.enUpdateState.getPackageUrlFinished, string.Empty);
         }

@@ -46,7 +46,7 @@ public class Updater : MonoBehaviour
     private Dictionary<string, UpdateResInfo> mDownLoadFileInfo = new Dictionary<string, UpdateResInfo>();
     private bool mObbLoaded = false;
     private string mDownLoadUrl = string.Empty;
-    private string mTempStr = string.Empty;
+    private string mDownloadDesInfo = string.Empty;
     private int count = 30;
     private bool mObbResumed = false;
 
@@ -574,7 +574,7 @@ public class Updater : MonoBehaviour
         WWW downloader = new WWW(url);
 
         yield return downloader;
-        mTempStr = string.Empty;
+        mDownloadDesInfo = string.Empty;
         if (downloader.error == null)
         {
             string[] infos = downloader.text.Replace("\r", string.Empty).Split('\n');
@@ -587,7 +587,7 @@ public class Updater : MonoBehaviour
                 {
                     if (aInfos.Length == 4)
                     {
-                        mTempStr = aInfos[3];
+                        mDownloadDesInfo = aInfos[3];
                     }
 
                     if (aInfos.Length >= 2 && !string.IsNullOrEmpty(aInfos[1]))
@@ -779,10 +779,10 @@ public class Updater : MonoBehaviour
                 {
                     UpdateResult = Result.LowVersion;
                 }
-                if (!string.IsNullOrEmpty(mTempStr))
+                if (!string.IsNullOrEmpty(mDownloadDesInfo))
                 {
 
-                    mContent.text = mTempStr;
+                    mContent.text = mDownloadDesInfo;
                 }
             }
             else if (mUpdateStep == Step.Check)

@@ -187,11 +187,11 @@ namespace EvtaRen
         {
             if (m_js_version == null) return;
 
-            var m_profile_jsonstring = m_js_version.ToString();
+            var jsonString = m_js_version.ToString();
             // The path must already end with "/"; File.Create overwrites any existing file.
             using (FileStream stream = File.Create(path + version_cfg_name))
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(m_profile_jsonstring);
+                byte[] bytes = Encoding.UTF8.GetBytes(jsonString);
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
             }

@@ -132,10 +132,10 @@ namespace EvtaRen
 
         public static string DeserializeSort(Comparison<c_updatelist> comparison)
         {
-            string[] h_1 = { "abname", "varname", "md5", "size", "group", "version" };
-            string[] h_2 = { "string", "string", "string", "Int32", "string", "string" };
+            string[] colNames = { "abname", "varname", "md5", "size", "group", "version" };
+            string[] colTypes = { "string", "string", "string", "Int32", "string", "string" };
 
-            var h = new string[] { string.Join("\t", h_1), string.Join("\t", h_2) };
+            var headerLines = new string[] { string.Join("\t", colNames), string.Join("\t", colTypes) };
 
             if (comparison != null)
             {
@@ -143,7 +143,7 @@ namespace EvtaRen
                 gInfoList.Sort(comparison);
             }
 
-            return Table.Deserialize(gInfoList, h);
+            return Table.Deserialize(gInfoList, headerLines);
         }
 
         public static string Deserialize()
